@@ -3,61 +3,43 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.ComponentModel.Composition.Hosting;
-using System.ComponentModel.Composition.Primitives;
 using System.IO;
 using System.Threading.Tasks;
 using System.Xml.Linq;
 using NationalInstruments.Core;
+using NationalInstruments.Controls.SourceModel;
 using NationalInstruments.DataTypes;
 using NationalInstruments.MocCommon.SourceModel;
+using NationalInstruments.PanelCommon.SourceModel;
+using NationalInstruments.SourceModel;
 using NationalInstruments.SourceModel.Envoys;
 using NationalInstruments.VI.SourceModel;
 
 namespace NationalInstruments.Core
 {
-    public class BindsToKeywordAttribute : Attribute
-    {
-        public BindsToKeywordAttribute(string keyword)
-        {
-        }
-    }
+    public class BindsToKeywordAttribute(string keyword) : Attribute;
 
-    public class CompositionHost : CompositionContainer
+    public class CompositionHost(AssemblyCatalog catalog) : CompositionContainer(catalog)
     {
-        public CompositionHost(ComposablePartCatalog catalog) : base(catalog)
-        {
-        }
-
-        public T GetSharedExportedValue<T>()
-        {
-            return GetExportedValue<T>();
-        }
+        public T GetSharedExportedValue<T>() => GetExportedValue<T>();
     }
 
     public static class ResourceHelpers
     {
-        public static Uri MakeResourceUri(Type type, string path)
-        {
-            return new Uri(Path.Combine(Path.GetDirectoryName(type.Assembly.Location), path));
-        }
+        public static Uri MakeResourceUri(Type type, string path) => new Uri(Path.Combine(Path.GetDirectoryName(type.Assembly.Location), path));
     }
 
     public class NineGridData
     {
         public XElement Xml { get; private set; }
 
-        public static NineGridData FromUri(Uri uri)
-        {
-            return new NineGridData { Xml = XElement.Load(uri.LocalPath) };
-        }
+        public static NineGridData FromUri(Uri uri) => new NineGridData { Xml = XElement.Load(uri.LocalPath) };
     }
 }
 
 namespace System.Windows.Media
 {
-    public abstract class ImageSource
-    {
-    }
+    public abstract class ImageSource;
 }
 
 namespace NationalInstruments.ExecutionFramework
@@ -80,13 +62,9 @@ namespace NationalInstruments.ExecutionFramework
         public abstract bool HaveResourcesChanged(InstanceDataDictionary instanceData, INameControlTarget target);
     }
 
-    public class InstanceDataDictionary
-    {
-    }
+    public class InstanceDataDictionary;
 
-    public interface INameControlTarget
-    {
-    }
+    public interface INameControlTarget;
 
     public enum NameControlIconSize
     {
@@ -94,22 +72,15 @@ namespace NationalInstruments.ExecutionFramework
         Large
     }
 
-    public class IONameControlResource
+    public class IONameControlResource(string category, bool isValid, System.Windows.Media.ImageSource image, string name)
     {
-        public IONameControlResource(string category, bool isValid, System.Windows.Media.ImageSource image, string name)
-        {
-            Name = name;
-        }
-
-        public string Name { get; }
+        public string Name { get; } = name;
     }
 }
 
 namespace NationalInstruments.SourceModel.Envoys
 {
-    public abstract class EnvoyService
-    {
-    }
+    public abstract class EnvoyService;
 
     public abstract class EnvoyServiceFactory
     {
@@ -117,18 +88,10 @@ namespace NationalInstruments.SourceModel.Envoys
 
         protected abstract EnvoyService CreateService();
 
-        public EnvoyService GetService()
-        {
-            return CreateService();
-        }
+        public EnvoyService GetService() => CreateService();
     }
 
-    public class ExportEnvoyServiceFactoryAttribute : ExportAttribute
-    {
-        public ExportEnvoyServiceFactoryAttribute(Type service) : base(typeof(EnvoyServiceFactory))
-        {
-        }
-    }
+    public class ExportEnvoyServiceFactoryAttribute(Type service) : ExportAttribute(typeof(EnvoyServiceFactory));
 }
 
 namespace NationalInstruments.SourceModel
@@ -138,12 +101,7 @@ namespace NationalInstruments.SourceModel
         public static readonly ElementCreateInfo ForNew = new ElementCreateInfo();
     }
 
-    public class ExportPaletteLoaderAttribute : ExportAttribute
-    {
-        public ExportPaletteLoaderAttribute(string editor) : base(typeof(ResourcePaletteLoader))
-        {
-        }
-    }
+    public class ExportPaletteLoaderAttribute(string editor) : ExportAttribute(typeof(ResourcePaletteLoader));
 
     public abstract class ResourcePaletteLoader
     {
@@ -151,36 +109,19 @@ namespace NationalInstruments.SourceModel
 
         public XElement Load()
         {
-            using (var stream = GetType().Assembly.GetManifestResourceStream(ResourcePath))
-            {
-                return XElement.Load(stream);
-            }
+            using var stream = GetType().Assembly.GetManifestResourceStream(ResourcePath);
+            return XElement.Load(stream);
         }
     }
 }
 
 namespace NationalInstruments.DataTypes
 {
-    public class NIType
+    public class NIType(string udrNamespace, string udrClass)
     {
-        private readonly string _udrNamespace;
-        private readonly string _udrClass;
+        public string GetRefnumUdrNamespace() => udrNamespace;
 
-        public NIType(string udrNamespace, string udrClass)
-        {
-            _udrNamespace = udrNamespace;
-            _udrClass = udrClass;
-        }
-
-        public string GetRefnumUdrNamespace()
-        {
-            return _udrNamespace;
-        }
-
-        public string GetRefnumUdrClass()
-        {
-            return _udrClass;
-        }
+        public string GetRefnumUdrClass() => udrClass;
     }
 }
 
@@ -193,18 +134,11 @@ namespace NationalInstruments.Controls.SourceModel
         public double MinHeight { get; set; }
     }
 
-    public class ExportControlFactoryAttribute : ExportAttribute
-    {
-        public ExportControlFactoryAttribute(string editor, double version) : base(typeof(PanelCommon.SourceModel.RefnumControlFactory))
-        {
-        }
-    }
+    public class ExportControlFactoryAttribute(string editor, double version) : ExportAttribute(typeof(RefnumControlFactory));
 }
 
 namespace NationalInstruments.PanelCommon.SourceModel
 {
-    using NationalInstruments.Controls.SourceModel;
-
     public interface ICreateControlContext
     {
         NIType Type { get; }
@@ -212,21 +146,19 @@ namespace NationalInstruments.PanelCommon.SourceModel
 
     public abstract class RefnumControlFactory
     {
-        private readonly Dictionary<(string, string), (Func<UIModel> Create, Action<ICreateControlContext, UIModel> Configure)> _refnums =
-            new Dictionary<(string, string), (Func<UIModel>, Action<ICreateControlContext, UIModel>)>();
+        private readonly Dictionary<(string, string), Func<ICreateControlContext, UIModel>> _refnums = new();
 
         protected void AddRefnum(string udrNamespace, string udrClass, string name, Func<UIModel> create, Action<ICreateControlContext, UIModel> configure)
         {
-            _refnums[(udrNamespace, udrClass)] = (create, configure);
+            _refnums[(udrNamespace, udrClass)] = context =>
+            {
+                var model = create();
+                configure(context, model);
+                return model;
+            };
         }
 
-        public UIModel CreateControl(ICreateControlContext context)
-        {
-            var refnum = _refnums[(context.Type.GetRefnumUdrNamespace(), context.Type.GetRefnumUdrClass())];
-            var model = refnum.Create();
-            refnum.Configure(context, model);
-            return model;
-        }
+        public UIModel CreateControl(ICreateControlContext context) => _refnums[(context.Type.GetRefnumUdrNamespace(), context.Type.GetRefnumUdrClass())](context);
 
         protected void ConfigureGenericNameControl(ICreateControlContext context, UIModel model)
         {
@@ -239,9 +171,6 @@ namespace NationalInstruments.PanelCommon.SourceModel
 
 namespace NationalInstruments.MocCommon.SourceModel
 {
-    using NationalInstruments.Controls.SourceModel;
-    using NationalInstruments.SourceModel;
-
     public class IONameControlModel : UIModel
     {
         public string UdrNamespace { get; set; }
@@ -250,10 +179,7 @@ namespace NationalInstruments.MocCommon.SourceModel
         public bool ShowUserRefresh { get; set; }
         public bool ShowType { get; set; }
 
-        public static IONameControlModel Create(ElementCreateInfo info)
-        {
-            return new IONameControlModel();
-        }
+        public static IONameControlModel Create(ElementCreateInfo info) => new IONameControlModel();
     }
 
     public class IONameConstant : Literal
@@ -263,18 +189,12 @@ namespace NationalInstruments.MocCommon.SourceModel
         public bool AllowUndefinedValues { get; set; }
         public bool ShowType { get; set; }
 
-        public static IONameConstant Create(ElementCreateInfo info)
-        {
-            return new IONameConstant();
-        }
+        public static IONameConstant Create(ElementCreateInfo info) => new IONameConstant();
     }
 
     public class IONameConstantBehavior
     {
-        public static IONameConstantBehavior Create(ElementCreateInfo info)
-        {
-            return new IONameConstantBehavior();
-        }
+        public static IONameConstantBehavior Create(ElementCreateInfo info) => new IONameConstantBehavior();
     }
 }
 
@@ -284,12 +204,9 @@ namespace NationalInstruments.VI.SourceModel
     {
         public double Width { get; set; }
         public double Height { get; set; }
-        public List<object> LiteralFacades { get; } = new List<object>();
+        public List<object> LiteralFacades { get; } = new();
 
-        public void AddLiteralFacade(object facade)
-        {
-            LiteralFacades.Add(facade);
-        }
+        public void AddLiteralFacade(object facade) => LiteralFacades.Add(facade);
     }
 
     public interface ICreateLiteralContext
@@ -299,23 +216,12 @@ namespace NationalInstruments.VI.SourceModel
 
     public abstract class RefnumLiteralFactory
     {
-        private readonly Dictionary<(string, string), Func<ICreateLiteralContext, Literal>> _refnums = new Dictionary<(string, string), Func<ICreateLiteralContext, Literal>>();
+        private readonly Dictionary<(string, string), Func<ICreateLiteralContext, Literal>> _refnums = new();
 
-        protected void AddRefnum(string udrNamespace, string udrClass, Func<ICreateLiteralContext, Literal> create)
-        {
-            _refnums[(udrNamespace, udrClass)] = create;
-        }
+        protected void AddRefnum(string udrNamespace, string udrClass, Func<ICreateLiteralContext, Literal> create) => _refnums[(udrNamespace, udrClass)] = create;
 
-        public Literal CreateLiteral(ICreateLiteralContext context)
-        {
-            return _refnums[(context.Type.GetRefnumUdrNamespace(), context.Type.GetRefnumUdrClass())](context);
-        }
+        public Literal CreateLiteral(ICreateLiteralContext context) => _refnums[(context.Type.GetRefnumUdrNamespace(), context.Type.GetRefnumUdrClass())](context);
     }
 
-    public class ExportLiteralFactoryAttribute : ExportAttribute
-    {
-        public ExportLiteralFactoryAttribute(double version) : base(typeof(RefnumLiteralFactory))
-        {
-        }
-    }
+    public class ExportLiteralFactoryAttribute(double version) : ExportAttribute(typeof(RefnumLiteralFactory));
 }

@@ -14,24 +14,13 @@ namespace NationalInstruments.SystemApi
         DriverItemName0
     }
 
-    public class SysProperty
+    public class SysProperty(object value)
     {
-        public SysProperty(object value)
-        {
-            Value = value;
-        }
+        public object Value { get; } = value;
 
-        public object Value { get; }
+        public static explicit operator uint(SysProperty property) => Convert.ToUInt32(property.Value);
 
-        public static explicit operator uint(SysProperty property)
-        {
-            return Convert.ToUInt32(property.Value);
-        }
-
-        public static explicit operator string(SysProperty property)
-        {
-            return (string)property.Value;
-        }
+        public static explicit operator string(SysProperty property) => (string)property.Value;
     }
 
     public interface IReadOnlyPropertyBag
@@ -42,15 +31,9 @@ namespace NationalInstruments.SystemApi
 
     public class PropertyBag : Dictionary<AttributeTag, object>, IReadOnlyPropertyBag
     {
-        public SysProperty GetProperty(AttributeTag tag)
-        {
-            return new SysProperty(this[tag]);
-        }
+        public SysProperty GetProperty(AttributeTag tag) => new SysProperty(this[tag]);
 
-        public SysProperty GetPropertyOrDefault(AttributeTag tag, object defaultValue)
-        {
-            return new SysProperty(TryGetValue(tag, out var value) ? value : defaultValue);
-        }
+        public SysProperty GetPropertyOrDefault(AttributeTag tag, object defaultValue) => new SysProperty(TryGetValue(tag, out var value) ? value : defaultValue);
     }
 }
 
@@ -63,43 +46,29 @@ namespace NationalInstruments.SystemApi.Hardware
         NotPresent
     }
 
-    public class HardwareItemEventArgs : EventArgs
+    public class HardwareItemEventArgs(IReadOnlyPropertyBag item) : EventArgs
     {
-        public HardwareItemEventArgs(IReadOnlyPropertyBag item)
-        {
-            Item = item;
-        }
-
-        public IReadOnlyPropertyBag Item { get; }
+        public IReadOnlyPropertyBag Item { get; } = item;
     }
 
-    public class HardwareItemChangedEventArgs : HardwareItemEventArgs
+    public class HardwareItemChangedEventArgs(IReadOnlyPropertyBag item, IReadOnlyPropertyBag oldItem) : HardwareItemEventArgs(item)
     {
-        public HardwareItemChangedEventArgs(IReadOnlyPropertyBag item, IReadOnlyPropertyBag oldItem) : base(item)
-        {
-            OldItem = oldItem;
-        }
-
-        public IReadOnlyPropertyBag OldItem { get; }
+        public IReadOnlyPropertyBag OldItem { get; } = oldItem;
     }
 
     public class HardwareManager
     {
-        private readonly List<IReadOnlyPropertyBag> _items = new List<IReadOnlyPropertyBag>();
+        private readonly List<IReadOnlyPropertyBag> _items = new();
 
         public static HardwareManager LocalInstance { get; } = new HardwareManager();
 
         public event EventHandler RefreshAllComplete;
-        public event EventHandler<HardwareItemEventArgs> ItemAdded;
-        public event EventHandler<HardwareItemEventArgs> ItemRemoved;
+        public event EventHandler<HardwareItemEventArgs> ItemAdded, ItemRemoved;
         public event EventHandler<HardwareItemChangedEventArgs> ItemChanged;
 
         public Task RefreshAllTask { get; private set; }
 
-        public IEnumerable<IReadOnlyPropertyBag> GetAllItems(Func<IReadOnlyPropertyBag, bool> filter)
-        {
-            return _items.Where(filter).ToList();
-        }
+        public IEnumerable<IReadOnlyPropertyBag> GetAllItems(Func<IReadOnlyPropertyBag, bool> filter) => _items.Where(filter).ToList();
 
         public void StartRefreshAll(bool clearCache)
         {
