@@ -1,5 +1,4 @@
-// Plays the LabVIEW NXG editor: composes the plug-in, uses each of its parts and prints what it gets.
-// Each argument adds one device: MODEL:NAME[:ALIAS]
+// Plays the LabVIEW NXG editor with the niSync plug-in. Each argument adds a device: MODEL:NAME[:ALIAS]
 using System;
 using System.ComponentModel.Composition.Hosting;
 using NationalInstruments.Core;
@@ -18,24 +17,21 @@ foreach (var loader in host.GetExportedValues<ResourcePaletteLoader>())
 {
     Console.WriteLine(loader.Load());
 }
-
-var context = new Context();
-var control = (IONameControlModel)host.GetExportedValue<RefnumControlFactory>().CreateControl(context);
-Console.WriteLine($"Control: {control.UdrNamespace}/{control.UdrClass} {control.Width}x{control.Height} min height {control.MinHeight}, user refresh {control.ShowUserRefresh}, type {control.ShowType}, undefined values {control.AllowUndefinedValues}");
-var constant = (IONameConstant)host.GetExportedValue<RefnumLiteralFactory>().CreateLiteral(context);
-Console.WriteLine($"Constant: {constant.UdrNamespace}/{constant.UdrClass} {constant.Width}x{constant.Height}, type {constant.ShowType}, undefined values {constant.AllowUndefinedValues}, facade {constant.LiteralFacades[0].GetType().Name}");
+var c = (IONameControlModel)host.GetExportedValue<RefnumControlFactory>().CreateControl(new Context());
+Console.WriteLine($"Control {c.UdrNamespace}/{c.UdrClass} {c.Width}x{c.Height} min {c.MinHeight} refresh {c.ShowUserRefresh} type {c.ShowType} undefined {c.AllowUndefinedValues}");
+var l = (IONameConstant)host.GetExportedValue<RefnumLiteralFactory>().CreateLiteral(new Context());
+Console.WriteLine($"Constant {l.UdrNamespace}/{l.UdrClass} {l.Width}x{l.Height} type {l.ShowType} undefined {l.AllowUndefinedValues} {l.LiteralFacades[0]}");
 
 foreach (var arg in args)
 {
     var parts = arg.Split(':');
-    var device = new PropertyBag { [AttributeTag.ModelNumber] = uint.Parse(parts[0]), [AttributeTag.DriverItemName0] = parts[1] };
-    if (parts.Length > 2)
+    HardwareManager.LocalInstance.AddItem(new PropertyBag
     {
-        device[AttributeTag.DriverUserAlias0] = parts[2];
-    }
-    HardwareManager.LocalInstance.AddItem(device);
+        [AttributeTag.ModelNumber] = uint.Parse(parts[0]),
+        [AttributeTag.DriverItemName0] = parts[1],
+        [AttributeTag.DriverUserAlias0] = parts.Length > 2 ? parts[2] : "",
+    });
 }
-
 var factory = host.GetExportedValue<EnvoyServiceFactory>();
 factory.Host = host;
 var provider = (INameControlProvider)factory.GetService();

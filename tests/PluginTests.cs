@@ -1,3 +1,4 @@
+using System;
 using System.ComponentModel.Composition.Hosting;
 using System.Linq;
 using System.Threading.Tasks;
@@ -20,6 +21,14 @@ namespace NationalInstruments.niSync.Design.Plugin.Tests
         private readonly CompositionHost _host = new CompositionHost(new AssemblyCatalog(typeof(NameControlProvider).Assembly));
         private readonly InstanceDataDictionary _instanceData = new InstanceDataDictionary();
         private readonly HardwareManager _hardware = HardwareManager.LocalInstance;
+        private readonly INameControlProvider _provider;
+
+        public PluginTests()
+        {
+            var factory = _host.GetExportedValue<EnvoyServiceFactory>();
+            factory.Host = _host;
+            _provider = (INameControlProvider)factory.GetService();
+        }
 
         public NIType Type { get; } = new NIType("niSync", "niSync");
 
@@ -36,61 +45,48 @@ namespace NationalInstruments.niSync.Design.Plugin.Tests
                 Device(29701, "PXI1Slot7", "Gone", IsPresentStatus.NotPresent),
                 Device(1234, "Dev1"),
             };
-            foreach (var device in devices)
-            {
-                _hardware.AddItem(device);
-            }
-            var provider = GetProvider();
+            Array.ForEach(devices, _hardware.AddItem);
 
-            Assert.Equal(new[] { "Alpha", "PXI1Slot2", "PXI1Slot3", "PXI1Slot4", "Zeta" }, await ListAsync(provider));
-            Assert.Equal(new[] { "niSync" }, provider.SupportedUdrNamespaces);
-            foreach (var device in devices)
-            {
-                _hardware.RemoveItem(device);
-            }
+            Assert.Equal(new[] { "Alpha", "PXI1Slot2", "PXI1Slot3", "PXI1Slot4", "Zeta" }, await ListAsync());
+            Assert.Equal(new[] { "niSync" }, _provider.SupportedUdrNamespaces);
+            Array.ForEach(devices, _hardware.RemoveItem);
         }
 
         [Fact]
         public async Task KeepsTheListCurrentOnNISyncChangesOnly()
         {
-            var provider = GetProvider();
-            await ListAsync(provider);
-            Assert.False(provider.HaveResourcesChanged(_instanceData, null));
-
+            await ListAsync();
+            Assert.False(Changed());
             var other = Device(1234, "Dev9");
             _hardware.AddItem(other);
             _hardware.ChangeItem(other, Device(1234, "Dev9", "Other"));
-            Assert.False(provider.HaveResourcesChanged(_instanceData, null));
+            Assert.False(Changed());
 
             var sync = Device(29701, "PXI1Slot6");
             _hardware.AddItem(sync);
-            Assert.True(provider.HaveResourcesChanged(_instanceData, null));
-            Assert.Contains("PXI1Slot6", await ListAsync(provider));
+            Assert.True(Changed());
+            Assert.Equal(new[] { "PXI1Slot6" }, await ListAsync());
             var present = Device(29701, "PXI1Slot6", "", IsPresentStatus.Present);
             _hardware.ChangeItem(sync, present);
-            Assert.False(provider.HaveResourcesChanged(_instanceData, null));
+            Assert.False(Changed());
 
             var renamed = Device(29701, "PXI1Slot6", "SyncC");
             _hardware.ChangeItem(present, renamed);
-            Assert.True(provider.HaveResourcesChanged(_instanceData, null));
-            var names = await ListAsync(provider);
-            Assert.Contains("SyncC", names);
-            Assert.DoesNotContain("PXI1Slot6", names);
+            Assert.True(Changed());
+            Assert.Equal(new[] { "SyncC" }, await ListAsync());
 
             _hardware.RemoveItem(renamed);
-            Assert.True(provider.HaveResourcesChanged(_instanceData, null));
-            Assert.DoesNotContain("SyncC", await ListAsync(provider));
-
-            provider.Refresh(_instanceData, null);
-            Assert.True(provider.HaveResourcesChanged(_instanceData, null));
+            Assert.True(Changed());
+            Assert.Empty(await ListAsync());
+            _provider.Refresh(_instanceData, null);
+            Assert.True(Changed());
         }
 
         [Fact]
         public void GivesTheSmallAndTheLargeIcon()
         {
-            var provider = GetProvider();
-            Assert.Equal("16", (string)provider.GetIcon(_instanceData, null, NameControlIconSize.Small, null).Xml.Attribute("Width"));
-            Assert.Equal("24", (string)provider.GetIcon(_instanceData, null, NameControlIconSize.Large, null).Xml.Attribute("Width"));
+            Assert.Equal("16", (string)_provider.GetIcon(_instanceData, null, NameControlIconSize.Small, null).Xml.Attribute("Width"));
+            Assert.Equal("24", (string)_provider.GetIcon(_instanceData, null, NameControlIconSize.Large, null).Xml.Attribute("Width"));
         }
 
         [Fact]
@@ -120,27 +116,16 @@ namespace NationalInstruments.niSync.Design.Plugin.Tests
             Assert.All(items, item => Assert.Equal("niSync", (string)item.Attribute("UdrNamespace")));
         }
 
-        private INameControlProvider GetProvider()
-        {
-            var factory = _host.GetExportedValue<EnvoyServiceFactory>();
-            factory.Host = _host;
-            return (INameControlProvider)factory.GetService();
-        }
+        private async Task<string[]> ListAsync() => (await _provider.GetResourcesAsync(_instanceData, null)).Select(resource => resource.Name).ToArray();
 
-        private async Task<string[]> ListAsync(INameControlProvider provider)
-        {
-            return (await provider.GetResourcesAsync(_instanceData, null)).Select(resource => resource.Name).ToArray();
-        }
+        private bool Changed() => _provider.HaveResourcesChanged(_instanceData, null);
 
-        private static PropertyBag Device(uint model, string name, string alias = "", IsPresentStatus status = IsPresentStatus.Unknown)
+        private static PropertyBag Device(uint model, string name, string alias = "", IsPresentStatus status = IsPresentStatus.Unknown) => new PropertyBag
         {
-            return new PropertyBag
-            {
-                [AttributeTag.ModelNumber] = model,
-                [AttributeTag.DriverItemName0] = name,
-                [AttributeTag.DriverUserAlias0] = alias,
-                [AttributeTag.IsPresentStatus] = status,
-            };
-        }
+            [AttributeTag.ModelNumber] = model,
+            [AttributeTag.DriverItemName0] = name,
+            [AttributeTag.DriverUserAlias0] = alias,
+            [AttributeTag.IsPresentStatus] = status,
+        };
     }
 }
