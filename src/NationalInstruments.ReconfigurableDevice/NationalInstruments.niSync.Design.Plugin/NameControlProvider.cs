@@ -56,7 +56,7 @@ namespace NationalInstruments.niSync.Design.Plugin
         {
             get
             {
-                yield return "niSync";
+                yield return niSyncRefnumConstants.Namespace;
             }
         }
 
