@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.Linq;
 using System.Threading.Tasks;
-using System.Windows.Media;
 using NationalInstruments.Core;
 using NationalInstruments.ExecutionFramework;
 using NationalInstruments.MocCommon.SourceModel;
@@ -49,7 +48,7 @@ namespace NationalInstruments.niSync.Design.Plugin
 
             return resourceNames
                 .OrderBy(r => r)
-                .Select(r => new IONameControlResource("NI-Sync", true, (ImageSource)null, r));
+                .Select(r => new IONameControlResource("NI-Sync", true, null, r));
         }
 
         public override IEnumerable<string> SupportedUdrNamespaces
